@@ -25,6 +25,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
         internal bool FRollAnimation;
         internal int FRollStep;
         internal bool FRollControls;
+        private bool Disposed_;
 
         /// <summary>
         /// Setting the same value does nothing. A new side realigns the panel and all five bevels

@@ -30,7 +30,7 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		{
 			// Running the unit's class constructor first makes sure the RTL unit is initialized
 			// before any TKAOle member is used.
-			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Unit).TypeHandle);
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.System.Unit).TypeHandle);
 		}
 
 		internal void SetCacheComObjects([System.Runtime.InteropServices.In()] bool Value)

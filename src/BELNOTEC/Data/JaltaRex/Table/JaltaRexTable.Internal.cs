@@ -527,7 +527,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
                             if (FRecNo != FDaoTable.RecordCount && FWarnOnBadDatabase) {
                                 DatabaseChanged = true;
-                                throw new Borland.Vcl.Db.EDatabaseError(Borland.Vcl.SysUtils.Unit.Format(Borland.Vcl.Resources.LoadResourceString(typeof(Unit), "KA.Data.JaltaRex.Table:E2026"), new object?[] { FDatabase.Database }));
+                                throw new Borland.Vcl.Db.EDatabaseError(Borland.Vcl.SysUtils.Unit.Format(Borland.Vcl.Resources.LoadResourceString(typeof(TKADaoTable), "KA.Data.JaltaRex.Table:E2026"), new object?[] { FDatabase.Database }));
                             }
                         }
                 }

@@ -410,6 +410,12 @@ namespace BELNOTEC.Data.JaltaRex.Table
 							Min = SysUtils.Unit.StrToInt(Unit.__n96faef23f3f411bd0cf79c45(S, 1, i - 1));
 							Unit.__n69a0037439630d3c9fbaef53(ref S, 1, i);
 						}
+						else if (Unit.__n5c13c701d68c16d38d30a747(S, "") != 0)
+						{
+							// "H:M" without seconds: what is left is the minutes.
+							Min = SysUtils.Unit.StrToInt(S);
+							S = "";
+						}
 						Sec = 0;
 						if (Unit.__n5c13c701d68c16d38d30a747(S, "") != 0)
 							Sec = SysUtils.Unit.StrToInt(S);
