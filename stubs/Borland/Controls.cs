@@ -220,7 +220,7 @@ namespace Borland.Vcl.Controls
         public int ControlCount { get { return FControls.Count; } }
         public TControl get_Controls(int Index) { return FControls[Index]; }
 
-        public TTabOrder TabOrder { get { return NativeControl.TabIndex; } set { NativeControl.TabIndex = value; } }
+        public TTabOrder TabOrder { get { return NativeControl.TabIndex; } set { if (value >= 0) NativeControl.TabIndex = value; } }
         public bool TabStop { get { return NativeControl.TabStop; } set { NativeControl.TabStop = value; } }
 
         // Kept only to be published.

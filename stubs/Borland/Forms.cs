@@ -121,16 +121,7 @@ namespace Borland.Vcl.Forms
         /// <summary>Creates a form owned by the application; the first one created is the main form.</summary>
         public TForm CreateForm(Type InstanceClass)
         {
-            TForm Result;
-            try
-            {
-                Result = (TForm)InstanceClass.GetConstructor(new[] { typeof(Component) }).Invoke(new object[] { this });
-            }
-            catch (TargetInvocationException E)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(E.InnerException).Throw();
-                throw;
-            }
+            var Result = (TForm)TFormReader.Invoke(InstanceClass.GetConstructor(new[] { typeof(Component) }), null, new object[] { this });
             if (MainForm == null) MainForm = Result;
             return Result;
         }
@@ -196,10 +187,20 @@ namespace Borland.Vcl.Forms
         {
             var M = C.GetType().GetMethod("Loaded", Members, null, Type.EmptyTypes, null);
             if (M == null) TComponentHelper.Loaded(C);
-            else
+            else Invoke(M, C, null);
+        }
+
+        /// <summary>Calls through reflection; an exception comes out as it was thrown.</summary>
+        internal static object Invoke(MethodBase M, object Target, object[] Args)
+        {
+            try
             {
-                try { M.Invoke(C, null); }
-                catch (TargetInvocationException E) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(E.InnerException).Throw(); }
+                return M is ConstructorInfo Ctor && Target == null ? Ctor.Invoke(Args) : M.Invoke(Target, Args);
+            }
+            catch (TargetInvocationException E)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(E.InnerException).Throw();
+                throw;
             }
         }
 
@@ -230,7 +231,9 @@ namespace Borland.Vcl.Forms
         {
             Type T = FindType(FForm.GetType().Assembly, ClassName) ?? FindType(typeof(TForm).Assembly, ClassName);
             if (T == null) throw Error("Class " + ClassName + " not found");
-            var C = (Component)T.GetConstructor(new[] { typeof(Component) }).Invoke(new object[] { FForm });
+            var Ctor = T.GetConstructor(new[] { typeof(Component) });
+            if (Ctor == null) throw Error(ClassName + " has no constructor (Component AOwner)");
+            var C = (Component)Invoke(Ctor, null, new object[] { FForm });
             TComponentHelper.SetName(C, Name);
             SetLoading(C);
             if (C is TControl Control && Parent is TWinControl) Control.Parent = (TWinControl)Parent;

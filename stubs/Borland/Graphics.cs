@@ -43,7 +43,7 @@ namespace Borland.Vcl.Graphics
     /// <summary>A font description; OnChange tells the control that shows it.</summary>
     public class TFont
     {
-        private string FName = "Microsoft Sans Serif";
+        private string FName = SystemFonts.DefaultFont.Name;
         private int FSize = 8;
         private TColor FColor = TColor.clWindowText;
         private TFontStyles FStyle;
