@@ -57,9 +57,6 @@ namespace Borland.Vcl.Db
     public class TFieldDefs
     {
         private readonly List<TFieldDef> FItems = new List<TFieldDef>();
-        private readonly TDataSet FDataSet;
-
-        public TFieldDefs(TDataSet DataSet) { FDataSet = DataSet; }
 
         public int Count { get { return FItems.Count; } }
         public TFieldDef get_Items(int Index) { return FItems[Index]; }
@@ -69,9 +66,6 @@ namespace Borland.Vcl.Db
         {
             FItems.Add(new TFieldDef { Name = Name, DataType = DataType, Size = Size, Required = Required });
         }
-
-        /// <summary>Reads the definitions again from the dataset, open or not.</summary>
-        public void Update() { FDataSet.InternalInitFieldDefs(); }
     }
 
     public class TIndexDef
@@ -318,14 +312,13 @@ namespace Borland.Vcl.Db
         protected TDataSet(Component AOwner)
         {
             TComponentHelper.Create(this, AOwner);
-            FFieldDefs = new TFieldDefs(this);
+            FFieldDefs = new TFieldDefs();
         }
 
         public TFieldDefs FieldDefs { get { return FFieldDefs; } }
         public TDataSetState State { get { return FState; } }
         public bool Bof { get { return FBOF; } }
         public bool Eof { get { return FEOF; } }
-        public bool Modified { get { return FModified; } }
         public bool InInternalOpen { get { return FInInternalOpen; } }
         protected internal int CalcFieldsSize { get { return 0; } }
         public TDataSetErrorEvent get_OnEditError() { return FOnEditError; }

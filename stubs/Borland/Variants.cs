@@ -17,7 +17,7 @@ namespace Borland.Vcl.Variants
         public static object Unwrap(object V) { return V is OleVariant O ? O.Value : V; }
 
         public static implicit operator bool(OleVariant V) { return Convert.ToBoolean(V.Value, CultureInfo.InvariantCulture); }
-        public static implicit operator string(OleVariant V) { return V.Value is DBNull ? "" : Convert.ToString(V.Value, CultureInfo.InvariantCulture) ?? ""; }
+        public static implicit operator string(OleVariant V) { return V.Value is DBNull ? "" : Convert.ToString(V.Value, CultureInfo.CurrentCulture) ?? ""; }
         public static implicit operator TDateTime(OleVariant V) { return V.Value is DateTime D ? D : new TDateTime(Convert.ToDouble(V.Value, CultureInfo.InvariantCulture)); }
     }
 
