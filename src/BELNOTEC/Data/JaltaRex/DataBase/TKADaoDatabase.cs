@@ -29,7 +29,7 @@ namespace BELNOTEC.Data.JaltaRex.DataBase
         public string Database
         {
             get { return FDatabase; }
-            set { Connected = false; FDatabase = value; }
+            set { if (FCoreDatabase != null) Connected = false; FDatabase = value; }
         }
 
         /// <summary>The DAO engine type, 2 (Jet) unless set.</summary>
