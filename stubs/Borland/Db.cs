@@ -200,11 +200,17 @@ namespace Borland.Vcl.Db
 
         private static DateTime ToDateTime(TTimeStamp S) { return new DateTime(1, 1, 1).AddDays(S.Date - 1).AddMilliseconds(S.Time); }
 
+        /// <summary>A value as text: Null empty, bytes one character each.</summary>
+        protected static string ToText(object V)
+        {
+            return V == null || V is DBNull ? "" : V is byte[] B ? new string(Array.ConvertAll(B, X => (char) X)) : Convert.ToString(V, CultureInfo.CurrentCulture);
+        }
+
         public bool IsNull { get { return Value is DBNull; } }
 
         public string AsString
         {
-            get { var V = Value; return V is DBNull ? "" : V is byte[] B ? new string(Array.ConvertAll(B, X => (char) X)) : Convert.ToString(V, CultureInfo.CurrentCulture); }
+            get { return ToText(Value); }
             set { Value = value; }
         }
 
@@ -249,7 +255,7 @@ namespace Borland.Vcl.Db
             }
             set
             {
-                string S = value == null || value is DBNull ? "" : value is byte[] B ? new string(Array.ConvertAll(B, X => (char) X)) : Convert.ToString(value, CultureInfo.CurrentCulture);
+                string S = ToText(value);
                 IntPtr Buffer = Marshal.StringToHGlobalUni(S);
                 try { DataSet.WriteField(this, S == "" ? IntPtr.Zero : Buffer); }
                 finally { Marshal.FreeHGlobal(Buffer); }

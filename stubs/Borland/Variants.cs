@@ -28,7 +28,7 @@ namespace Borland.Vcl.Variants
 
     public static class VariantHelper
     {
-        public static OleVariant op_Implicit(object V) { return new OleVariant { Value = OleVariant.Unwrap(V) }; }
+        public static OleVariant op_Implicit(object V) { return OleVariantHelper.op_Implicit(V); }
     }
 
     public static class Unit

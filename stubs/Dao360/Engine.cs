@@ -99,6 +99,13 @@ public class Database {
 
     internal DaoException Fail(object source, int number, string description) => Engine.Fail(source, number, description);
 
+    // A collection's item by position or by name (names ignore case); a miss fails with the collection's error.
+    internal T At<T>(object source, List<T> list, int index, int number, string description) =>
+        index >= 0 && index < list.Count ? list[index] : throw Fail(source, number, description);
+
+    internal T Named<T>(object source, List<T> list, Func<T, string> name, string item, int number, string description) where T : class =>
+        list.Find(x => string.Equals(name(x), item, StringComparison.OrdinalIgnoreCase)) ?? throw Fail(source, number, description);
+
     // The row's bookmark id: given on first use, kept for that row while the database is open.
     internal int IdOf(DataRow row) {
         if (!rowIds.TryGetValue(row, out int id)) rowIds.Add(row, id = rowIds.Count + 1);
@@ -142,8 +149,8 @@ public class TableDefs {
     }
 
     public int Count => list.Count;
-    public TableDef this[int Item] => Item >= 0 && Item < list.Count ? list[Item] : throw db.Fail(this, 3265, "Item not found in this collection.");
-    public TableDef this[string Item] => list.Find(t => string.Equals(t.Name, Item, StringComparison.OrdinalIgnoreCase)) ?? throw db.Fail(this, 3265, "Item not found in this collection.");
+    public TableDef this[int Item] => db.At(this, list, Item, 3265, "Item not found in this collection.");
+    public TableDef this[string Item] => db.Named(this, list, t => t.Name, Item, 3265, "Item not found in this collection.");
 
     public void Refresh() {
         list.Clear();
@@ -185,7 +192,7 @@ public class Indexes {
     }
 
     public int Count => list.Count;
-    public Index this[int Item] => Item >= 0 && Item < list.Count ? list[Item] : throw db.Fail(this, 3265, "Item not found in this collection.");
+    public Index this[int Item] => db.At(this, list, Item, 3265, "Item not found in this collection.");
 
     // Reads the definitions again from the table's "Indexes" text.
     public void Refresh() {
@@ -236,7 +243,7 @@ public class IndexFields {
     }
 
     public int Count => list.Count;
-    public Field this[int Item] => Item >= 0 && Item < list.Count ? list[Item] : throw db.Fail(this, 3265, "Item not found in this collection.");
+    public Field this[int Item] => db.At(this, list, Item, 3265, "Item not found in this collection.");
 }
 
 public class Fields {
@@ -249,8 +256,8 @@ public class Fields {
     }
 
     public int Count => list.Count;
-    public Field this[int Item] => Item >= 0 && Item < list.Count ? list[Item] : throw db.Fail(this, 3265, "Item not found in this collection.");
-    public Field this[string Item] => list.Find(f => string.Equals(f.Name, Item, StringComparison.OrdinalIgnoreCase)) ?? throw db.Fail(this, 3265, "Item not found in this collection.");
+    public Field this[int Item] => db.At(this, list, Item, 3265, "Item not found in this collection.");
+    public Field this[string Item] => db.Named(this, list, f => f.Name, Item, 3265, "Item not found in this collection.");
 }
 
 // One class serves a table's field, a recordset's field (rs set) and an index field (attributes given).
@@ -320,8 +327,8 @@ public class Properties {
     }
 
     public int Count => list.Count;
-    public Property this[int Item] => Item >= 0 && Item < list.Count ? list[Item] : throw db.Fail(this, 3270, "Property not found.");
-    public Property this[string Item] => list.Find(p => string.Equals(p.Name, Item, StringComparison.OrdinalIgnoreCase)) ?? throw db.Fail(this, 3270, "Property not found.");
+    public Property this[int Item] => db.At(this, list, Item, 3270, "Property not found.");
+    public Property this[string Item] => db.Named(this, list, p => p.Name, Item, 3270, "Property not found.");
 }
 
 public class Property {

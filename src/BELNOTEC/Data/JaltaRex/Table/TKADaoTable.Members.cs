@@ -244,6 +244,18 @@ namespace BELNOTEC.Data.JaltaRex.Table
             return new string(Chars);
         }
 
+        /// <summary>The inverse of BlobToString: one byte a character.</summary>
+        private static byte[] StringToBlob(string S)
+        {
+            return Array.ConvertAll(S.ToCharArray(), C => (byte) C);
+        }
+
+        /// <summary>Whether the record data holds a memo's or blob's content rather than its size.</summary>
+        private bool IsCached(TField Field)
+        {
+            return Field.DataType == TFieldType.ftMemo ? FCacheMemos : FCacheBlobs;
+        }
+
         /// <summary>The text inside a pair of double or single quotes or date marks (#).</summary>
         protected internal string UnquoteString(string S)
         {
@@ -346,8 +358,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
             int i = Field.FieldNo - 1;
             var Data = GetDaoInfo(RecBuf).RecordData;
             string S = Data.get_Strings(i);
-            bool Cached = Field.DataType == TFieldType.ftMemo ? FCacheMemos : FCacheBlobs;
-            if (!Cached && !(Data.get_Objects(i) is true) && State != TDataSetState.dsInsert && S != "")
+            if (!IsCached(Field) && !(Data.get_Objects(i) is true) && State != TDataSetState.dsInsert && S != "")
             {
                 if (FBookmarkable && FDaoTable.EditMode == (int) EditModeEnum.dbEditNone) InternalMoveToBookmark(GetDaoInfo(RecBuf).BookmarkData);
                 var Value = DaoFields[i].Value;
@@ -359,7 +370,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
                 }
             }
             if (Field.DataType == TFieldType.ftMemo) return new MemoryStream(System.Text.Encoding.Unicode.GetBytes(S));
-            return new MemoryStream(Array.ConvertAll(S.ToCharArray(), C => (byte) C));
+            return new MemoryStream(StringToBlob(S));
         }
 
         /// <summary>A field's record data as the typed value its DAO field takes.</summary>
@@ -397,7 +408,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
                 case TFieldType.ftBlob:
                 case TFieldType.ftBytes:
                     if (IsGUID(F)) return S;
-                    return Array.ConvertAll(S.ToCharArray(), C => (byte) C);
+                    return StringToBlob(S);
             }
             return S;
         }
@@ -422,8 +433,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
                     var F = FindField(FieldDefs.get_Items(i).Name);
                     if (F is null || F.DataType == TFieldType.ftAutoInc) continue;
                     // An uncached blob that was not set holds only its size, and DAO keeps its content.
-                    bool Cached = F.DataType == TFieldType.ftMemo ? FCacheMemos : FCacheBlobs;
-                    if (F.IsBlob() && !Cached && !Inserting && !(Data.get_Objects(i) is true)) continue;
+                    if (F.IsBlob() && !IsCached(F) && !Inserting && !(Data.get_Objects(i) is true)) continue;
                     DaoFields[i].Value = DaoValue(F, Data.get_Strings(i));
                 }
                 FDaoTable.Update();
