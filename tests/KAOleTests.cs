@@ -38,6 +38,7 @@ namespace Project1.Tests
             Assert.Equal(2, Ole.GetProp("Documents.Count"));
             Assert.Null(Ole.GetProp("Active.Title"));
             Assert.Null(Ole.GetProp(App, "Active.Title", "x"));
+            Assert.Null(Ole.GetProp(App, "Active.Title"));
         }
 
         [Fact]
@@ -82,6 +83,20 @@ namespace Project1.Tests
         }
 
         [Fact]
+        public void TheCacheKeepsOneEntryForEachPathFromTheRoot()
+        {
+            var Root = new System.__ComObject { Child = new System.__ComObject { Name = "root's" } };
+            var Other = new System.__ComObject { Child = new System.__ComObject { Name = "other's" } };
+            var Ole = new TKAOle(null) { ComObject = Root };
+            Assert.Null(Ole.GetProp("Empty"));
+            Assert.Equal("other's", Ole.GetProp(Other, "Child.Name", (object) null));
+            Assert.Same(Root.Child, Ole.GetProp("Child"));
+            Ole.GetProp("Child.Name");
+            Ole.GetProp("Child.Name");
+            Assert.Equal(1, Ole.FComList.Count);
+        }
+
+        [Fact]
         public void AssignTakesTheObjectAndTheCache()
         {
             var Owner = new TKAOle(null);
@@ -99,5 +114,16 @@ namespace Project1.Tests
             Copy.Dispose();
             Copy.Dispose();
         }
+    }
+}
+
+namespace System
+{
+    /// <summary>An object whose type reads as a COM object's, as the helper's cache asks.</summary>
+    public class __ComObject
+    {
+        public __ComObject Child { get; set; }
+        public __ComObject Empty { get; set; }
+        public string Name { get; set; }
     }
 }

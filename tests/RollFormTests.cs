@@ -101,6 +101,29 @@ namespace Project1.Tests
             }
         }
 
+        [Theory]
+        [InlineData("Left")]
+        [InlineData("Top")]
+        public void AStepLargerThanTheDifferenceStillEnds(string Side)
+        {
+            var F = Show(Side);
+            try
+            {
+                // With a step of 500 both ends round to 0, so no animation step is due.
+                F.NativeControl.Resize += (S, E) => { if (FormSize(F) > Designed(F)) throw new InvalidOperationException("rolled past the end"); };
+                F.Roll.RollAnimation = true;
+                F.Roll.RollStep = 500;
+                DoubleClickStrip(F);
+                Assert.Equal(Designed(F), FormSize(F));
+                DoubleClickStrip(F);
+                Assert.Equal(Designed(F) - Difference(F), FormSize(F));
+            }
+            finally
+            {
+                F.Close();
+            }
+        }
+
         [Fact]
         public void HiddenControlStaysHiddenAfterExpand()
         {

@@ -100,6 +100,35 @@ namespace Project1.Tests
         }
 
         [Fact]
+        public void GUIDsAreStoredAndAnEmptyOneAsNull()
+        {
+            var File = Sample.Copy();
+            var Table = Sample.Table(File);
+            var Code = Guid.NewGuid();
+            Table.Edit();
+            Table.FieldByName("Code").Value = Code;
+            Table.Post();
+            Table.Next();
+            Table.Edit();
+            Table.FieldByName("Code").Value = Guid.Empty;
+            Table.Post();
+
+            var Again = Sample.Table(File);
+            Assert.Equal(Code.ToByteArray(), Again.FieldByName("Code").Value);
+            Again.Next();
+            Assert.True(Again.FieldByName("Code").IsNull);
+        }
+
+        [Fact]
+        public void AnEditAbortedByTheHandlerIsNotStarted()
+        {
+            var Table = Sample.Table(Sample.Copy(), T => T.ReadOnly = true);
+            Table.set_OnEditError((TDataSet DataSet, EDatabaseError E, ref TDataAction Action) => Action = TDataAction.daAbort);
+            Assert.Throws<Borland.Vcl.SysUtils.EAbort>(() => Table.Edit());
+            Assert.Equal(TDataSetState.dsBrowse, Table.State);
+        }
+
+        [Fact]
         public void DateDefaultsAreReadInTheirForms()
         {
             var Table = new BELNOTEC.Data.JaltaRex.Table.TKADaoTable(null);

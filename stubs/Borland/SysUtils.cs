@@ -31,6 +31,12 @@ namespace Borland.Vcl.SysUtils
         public EConvertError(string Msg) : base(Msg) { }
     }
 
+    /// <summary>The silent exception: it ends an operation without an error message.</summary>
+    public class EAbort : Exception
+    {
+        public EAbort(string Msg) : base(Msg) { }
+    }
+
     public static class ExceptionHelper
     {
         public static void set_HelpContext(Exception E, int Value) { E.Data["HelpContext"] = Value; }
@@ -93,8 +99,11 @@ namespace Borland.Vcl.SysUtils
             return new TDateTime((((Hour * 60 + Min) * 60 + Sec) * 1000 + MSec) / (double) MSecsPerDay);
         }
 
-        /// <summary>The GUID's digits in groups, without braces.</summary>
-        public static string GUIDToString(Guid GUID) { return GUID.ToString("D"); }
+        /// <summary>The GUID's digits in groups, in braces: {XXXXXXXX-XXXX-XXXX-XXXX-XXXXXXXXXXXX}.</summary>
+        public static string GUIDToString(Guid GUID) { return GUID.ToString("B").ToUpperInvariant(); }
+
+        /// <summary>Raises the silent exception.</summary>
+        public static void Abort() { throw new EAbort("Operation aborted"); }
 
         public static Guid StringToGUID(string S)
         {

@@ -338,9 +338,8 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             // 60 pixels. Callers then set the exact final size themselves, so any rounding left
             // over here does not reach the end result.
             From_ = ((From_ / Step) * Step);
-            // This is a do-while, so one step is always taken even when From_ already equals
-            // LStopper.
-            do
+            // The test comes first, so no step is taken when From_ already equals LStopper.
+            while ((From_ != LStopper))
             {
                 (TComponentHelper.get_Owner(this) as TForm).Width = ((TComponentHelper.get_Owner(this) as TForm).Width + Step);
                 // When RollControls is set, the panel grows or shrinks with the form on every
@@ -367,7 +366,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                 // Pumping messages lets the form repaint between steps, so the change is seen as
                 // animation rather than a single jump.
                 Borland.Vcl.Forms.Unit.Application.ProcessMessages();
-            } while ((From_ != LStopper));
+            }
         }
 
         /// <summary>
@@ -380,7 +379,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             // 241 with Step -2 gives 300 to 240 in 30 passes.
             int LStopper = ((To_ / Step) * Step);
             From_ = ((From_ / Step) * Step);
-            do
+            while ((From_ != LStopper))
             {
                 (TComponentHelper.get_Owner(this) as TForm).Height = ((TComponentHelper.get_Owner(this) as TForm).Height + Step);
                 if (FRollControls)
@@ -400,7 +399,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                 }
                 From_ = (From_ + Step);
                 Borland.Vcl.Forms.Unit.Application.ProcessMessages();
-            } while ((From_ != LStopper));
+            }
         }
 
         /// <summary>

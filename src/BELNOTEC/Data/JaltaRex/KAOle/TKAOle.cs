@@ -85,9 +85,9 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 				Result = ComObject;
 
-				// Each segment is read as a property with no arguments. Nothing read on this path
-				// is added to the cache.
-				for (I = 0; I <= L.Count - 1; I++)
+				// Each segment is read as a property with no arguments, and a null object ends the
+				// walk with null. Nothing read on this path is added to the cache.
+				for (I = 0; I <= L.Count - 1 && Result != null; I++)
 					Result = Result.GetType().InvokeMember(
 						L.get_Strings(I),
 						BindingFlags.@GetProperty,
@@ -136,9 +136,10 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 							null);
 
 						// Only results whose runtime type is System.__ComObject are cached, so
-						// plain values such as strings or numbers are never stored. A path with
-						// one segment is cached under that segment, e.g. "Application".
-						if (this.FCacheComObjects && (Result.GetType().ToString() == "System.__ComObject"))
+						// plain values such as strings or numbers and null are never stored. A path
+						// with one segment is cached under that segment, e.g. "Application". The
+						// keys hold no root, so only a walk from FTypeCom is cached, once per key.
+						if (this.FCacheComObjects && ComObject == this.FTypeCom && Result != null && (Result.GetType().ToString() == "System.__ComObject") && this.FComList.IndexOf(FullName) == -1)
 							this.FComList.AddObject(FullName, Result);
 					}
 					else
@@ -172,7 +173,7 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 							// The cache key is the dotted prefix walked so far. For
 							// "Application.Workbooks.Count", the keys added are "Application" and
 							// then "Application.Workbooks".
-							if (this.FCacheComObjects && (Result.GetType().ToString() == "System.__ComObject"))
+							if (this.FCacheComObjects && ComObject == this.FTypeCom && (Result.GetType().ToString() == "System.__ComObject") && this.FComList.IndexOf(FullName) == -1)
 								this.FComList.AddObject(FullName, Result);
 
 							// The separator is appended only after caching, so the key never ends
@@ -191,7 +192,7 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 								if (Result == null)
 									break;
 
-								if (this.FCacheComObjects && (Result.GetType().ToString() == "System.__ComObject"))
+								if (this.FCacheComObjects && ComObject == this.FTypeCom && (Result.GetType().ToString() == "System.__ComObject") && this.FComList.IndexOf(FullName) == -1)
 									this.FComList.AddObject(FullName, Result);
 							}
 							else {

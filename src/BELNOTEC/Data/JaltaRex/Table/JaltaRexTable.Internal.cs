@@ -644,11 +644,11 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
                     get_OnEditError().Invoke(this, DBError as Borland.Vcl.Db.EDatabaseError, ref vAction);
 
-                    // daRetry loops back to Edit, daAbort quits quietly, and daFail re-raises. Any
-                    // other action leaves the loop without an edit in progress.
+                    // daRetry loops back to Edit, daAbort quits silently (EAbort), and daFail
+                    // re-raises. Any other action leaves the loop without an edit in progress.
                     if (vAction == Borland.Vcl.Db.TDataAction.@daRetry) Finished = true;
 
-                    if (vAction == Borland.Vcl.Db.TDataAction.@daAbort) return;
+                    if (vAction == Borland.Vcl.Db.TDataAction.@daAbort) Borland.Vcl.SysUtils.Unit.Abort();
 
                     if (vAction == Borland.Vcl.Db.TDataAction.@daFail) throw;
                 }

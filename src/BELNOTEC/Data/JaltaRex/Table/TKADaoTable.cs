@@ -54,7 +54,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
 													S = "1";
 					// Text that matches none of the words above and is not an integer makes
 					// StrToInt throw. The exception is swallowed, the buffer is left unwritten,
-					// and the method still returns true.
+					// and the method returns false.
 					try
 					{
 						WordBool B; 
@@ -69,6 +69,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
                          Object E = __e is RuntimeWrappedException ? ((RuntimeWrappedException) __e).WrappedException : __e; 
 					    {
                              Unit.__n27183e02080b4dd4d85181a9 = E;
+							result = false;
 							Unit.__n27183e02080b4dd4d85181a9 = (Exception) null;
 					    }
 					}
@@ -326,8 +327,8 @@ namespace BELNOTEC.Data.JaltaRex.Table
 
             GUIDStr = SysUtils.Unit.WideUpperCase(SysUtils.Unit.GUIDToString((System.Guid) Marshal.PtrToStructure(Buffer, typeof(System.Guid))));
 			result = "";
-			if (Unit.__n5c13c701d68c16d38d30a747(GUIDStr, "00000000-0000-0000-0000-000000000000") != 0)
-				result = "{guid {" + GUIDStr + "}}";
+			if (Unit.__n5c13c701d68c16d38d30a747(GUIDStr, "{00000000-0000-0000-0000-000000000000}") != 0)
+				result = "{guid " + GUIDStr + "}";
 			return result;
 		}
 		
