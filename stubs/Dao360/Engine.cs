@@ -158,13 +158,7 @@ public class TableDefs {
     }
 }
 
-public interface _TableDef {
-    string Name { get; }
-    Fields Fields { get; }
-    Indexes Indexes { get; }
-}
-
-public class TableDef : _TableDef {
+public class TableDef {
     private readonly DataTable table;
 
     internal TableDef(Database db, DataTable table) {
@@ -212,14 +206,7 @@ public class Indexes {
     }
 }
 
-public interface _Index {
-    string Name { get; }
-    bool Primary { get; }
-    bool Unique { get; }
-    object Fields { get; }
-}
-
-public class Index : _Index {
+public class Index {
     internal Index(string name, bool primary, bool unique, IndexFields fields) {
         Name = name;
         Primary = primary;

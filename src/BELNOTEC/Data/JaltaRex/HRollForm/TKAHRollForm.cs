@@ -527,7 +527,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                         if ((!FRollControls))
                         {
                             HideAll();
-                            Width = (int)FShrinkedWidth;
+                            Width = FShrinkedWidth;
                         }
                         if (FRollAnimation)
                         {
@@ -544,7 +544,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                         if (FRollControls)
                         {
                             HideAll();
-                            Width = (int)FShrinkedWidth;
+                            Width = FShrinkedWidth;
                         }
                     }
                 }
@@ -600,7 +600,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                             // up when collapsing.
                             if (Height == FShrinkedWidth)
                             {
-                                LWidth = (int)(TComponentHelper.get_Owner(this) as TForm).Height;
+                                LWidth = (TComponentHelper.get_Owner(this) as TForm).Height;
                                 if (FRollControls)
                                 {
                                     ShowAll();
@@ -651,7 +651,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                             {
                                 if (Height == FShrinkedWidth)
                                 {
-                                    LWidth = (int)(TComponentHelper.get_Owner(this) as TForm).Height;
+                                    LWidth = (TComponentHelper.get_Owner(this) as TForm).Height;
                                     if (FRollControls)
                                     {
                                         ShowAll();
@@ -712,7 +712,7 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             // The strip is as wide as a system caption button. Each of the five bevels gets a
             // fifth of it, e.g. 18 gives five bevels of 3 pixels; any remainder is left uncovered.
             FShrinkedWidth = Borland.Vcl.Windows.Unit.GetSystemMetrics(Borland.Vcl.Windows.Unit.SM_CXSIZE);
-            FBevelWidth = (int)(FShrinkedWidth / 5);
+            FBevelWidth = (FShrinkedWidth / 5);
 
             {
                 int stop__ = 5;

@@ -69,7 +69,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                 if (x) {
                     try {
                         if (MainTable) {
-                            TmpValue = (DaoFields[i] as BELNOTEC.Data.Dao360.Field).Value;
+                            TmpValue = DaoFields[i].Value;
                         } else {
                             TmpValue = RS.Fields[i].Value;
                         }
@@ -117,38 +117,38 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                 if (x) {
                     if (F.DataType == TFieldType.ftBlob) {
                         if (MainTable)
-                            PosSize = (DaoFields[i] as BELNOTEC.Data.Dao360.Field).FieldSize;
+                            PosSize = DaoFields[i].FieldSize;
                         else
                             PosSize = RS.Fields[i].FieldSize;
 
-                        (DataInfo.RecordData as TStringList).set_Strings(i, BlobToString(F as TBlobField, TmpValue, PosSize));
+                        DataInfo.RecordData.set_Strings(i, BlobToString(F as TBlobField, TmpValue, PosSize));
                     }
                     else {
-                        (DataInfo.RecordData as TStringList).set_Strings(i, OleVariantHelper.op_Implicit(TmpValue));
+                        DataInfo.RecordData.set_Strings(i, OleVariantHelper.op_Implicit(TmpValue));
                     }
                 } else {
                     // Blobs that are not cached hold only their field size as text, or an empty
                     // string when the size is 0. Readers must treat such a slot as a size, not as
                     // content.
                     if (MainTable)
-                        PosSize = (DaoFields[i] as BELNOTEC.Data.Dao360.Field).FieldSize;
+                        PosSize = DaoFields[i].FieldSize;
                     else
                         PosSize = RS.Fields[i].FieldSize;
 
-                    if (PosSize == 0) (DataInfo.RecordData as TStringList).set_Strings(i, "");
-                    else (DataInfo.RecordData as TStringList).set_Strings(i, Borland.Vcl.SysUtils.Unit.IntToStr(PosSize));
+                    if (PosSize == 0) DataInfo.RecordData.set_Strings(i, "");
+                    else DataInfo.RecordData.set_Strings(i, Borland.Vcl.SysUtils.Unit.IntToStr(PosSize));
                 }
 
                 // Decoding runs only on values actually read (x true). An uncached blob's size
                 // string is never passed through the encrypter.
                 if (FHasEncoder && x) {
                     if (F.DataType == TFieldType.ftString || F.IsBlob()) {
-                        Borland.Vcl.TypInfo.Unit.SetStrProp(FEncrypter, FEncodedString, (DataInfo.RecordData as TStringList).get_Strings(i));
-                        (DataInfo.RecordData as TStringList).set_Strings(i, Borland.Vcl.TypInfo.Unit.GetStrProp(FEncrypter, FDecodedString));
+                        Borland.Vcl.TypInfo.Unit.SetStrProp(FEncrypter, FEncodedString, DataInfo.RecordData.get_Strings(i));
+                        DataInfo.RecordData.set_Strings(i, Borland.Vcl.TypInfo.Unit.GetStrProp(FEncrypter, FDecodedString));
                     }
                 }
 
-                (DataInfo.RecordData as TStringList).set_Objects(i, false);
+                DataInfo.RecordData.set_Objects(i, false);
 
                 TmpValue = OleVariantHelper.op_Implicit(Borland.Vcl.Variants.Unit.Null());
             }
@@ -247,15 +247,15 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         // Index definitions are read only for a named table of type 1 and when the engine type is
         // not 1. Otherwise the list stays empty.
         if (FTableName != "" && FTableType == 1 && FDatabase.EngineType != 1) {
-            BELNOTEC.Data.Dao360.Indexes Indxs = (FDatabase.CoreDatabase.TableDefs[FTableName] as BELNOTEC.Data.Dao360._TableDef).Indexes;
+            BELNOTEC.Data.Dao360.Indexes Indxs = FDatabase.CoreDatabase.TableDefs[FTableName].Indexes;
             try {
                 // A failed Refresh is ignored and the existing index collection is used as is.
-                FDatabase.ComWrapper.Call(Indxs as object, "Refresh");
+                FDatabase.ComWrapper.Call(Indxs, "Refresh");
             } catch (Exception) {
             }
 
             for (int IndxNo = 0; IndxNo <= Indxs.Count - 1; IndxNo++) {
-                var Indx = Indxs[IndxNo] as BELNOTEC.Data.Dao360._Index;
+                var Indx = Indxs[IndxNo];
                 string FIndxName;
                 bool FPrim;
                 bool FUnique;
@@ -287,7 +287,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                 int fieldsCount = IndxFields.Count;
 
                 for (i = 0; i <= fieldsCount - 1; i++) {
-                    var IndxField = IndxFields[i] as BELNOTEC.Data.Dao360.Field;
+                    var IndxField = IndxFields[i];
 
                     if (i < fieldsCount - 1) FieldNames += IndxField.Name + ";";
                     else FieldNames += IndxField.Name;
@@ -334,16 +334,16 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         TempFieldDefs = FieldDefs;
 
         for (i = 0; i <= FDaoTable.Fields.Count - 1; i++) {
-            FieldName = (DaoFields[i] as BELNOTEC.Data.Dao360.Field).Name;
+            FieldName = DaoFields[i].Name;
 
-            DaoFieldType = (DaoFields[i] as BELNOTEC.Data.Dao360.Field).Type;
-            Calculated = BELNOTEC.Data.JaltaRex.DaoUtils.Unit.DaoSizeToBDESize(DaoFieldType, (DaoFields[i] as BELNOTEC.Data.Dao360.Field).Size);
+            DaoFieldType = DaoFields[i].Type;
+            Calculated = BELNOTEC.Data.JaltaRex.DaoUtils.Unit.DaoSizeToBDESize(DaoFieldType, DaoFields[i].Size);
 
             // A date field's Format property picks the field type: the three time formats give a
             // time field, "General Date" gives a timestamp, and other formats leave it as a date.
             // A date field with no Format becomes a timestamp.
-            if (DaoFieldType == (int)FieldTypeEnum.dbDate && PropertyExists((DaoFields[i] as BELNOTEC.Data.Dao360.Field).Properties, "Format")) {
-                FieldLabel = ((object)(DaoFields[i] as BELNOTEC.Data.Dao360.Field).Properties["Format"].Value).ToString();
+            if (DaoFieldType == (int)FieldTypeEnum.dbDate && PropertyExists(DaoFields[i].Properties, "Format")) {
+                FieldLabel = DaoFields[i].Properties["Format"].Value.ToString();
 
                 if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "Long Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
                 else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "Medium Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
@@ -357,7 +357,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             // An auto-increment long field is tagged with the internal type 40000 before it is
             // mapped through DaoToBDE.
-            if (DaoFieldType == (int)FieldTypeEnum.dbLong && ((DaoFields[i] as BELNOTEC.Data.Dao360.Field).Attributes & (int)FieldAttributeEnum.dbAutoIncrField) > 0) DaoFieldType = 40000;
+            if (DaoFieldType == (int)FieldTypeEnum.dbLong && (DaoFields[i].Attributes & (int)FieldAttributeEnum.dbAutoIncrField) > 0) DaoFieldType = 40000;
 
             // For engine type 2, defaults that the server generates (auto-increment, genuniqueid,
             // genguid expressions) are cleared so the client does not send them. FDefaultValues
@@ -374,10 +374,10 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     DaoFieldType == (int)FieldTypeEnum.dbBigInt ||
                     DaoFieldType == (int)FieldTypeEnum.dbNumeric ||
                     DaoFieldType == (int)FieldTypeEnum.dbDecimal)
-                    if (Borland.Delphi.System.Unit.Pos("genuniqueid", Borland.Vcl.SysUtils.Unit.WideLowerCase(((object)(DaoFields[i] as BELNOTEC.Data.Dao360.Field).DefaultValue).ToString())) > 0) FDefaultValues.set_Strings(i, "");
+                    if (Borland.Delphi.System.Unit.Pos("genuniqueid", Borland.Vcl.SysUtils.Unit.WideLowerCase(DaoFields[i].DefaultValue.ToString())) > 0) FDefaultValues.set_Strings(i, "");
 
                 if (DaoFieldType == (int)FieldTypeEnum.dbGUID)
-                    if (Borland.Delphi.System.Unit.Pos("genguid", Borland.Vcl.SysUtils.Unit.WideLowerCase(((object)(DaoFields[i] as BELNOTEC.Data.Dao360.Field).DefaultValue).ToString())) > 0) FDefaultValues.set_Strings(i, "");
+                    if (Borland.Delphi.System.Unit.Pos("genguid", Borland.Vcl.SysUtils.Unit.WideLowerCase(DaoFields[i].DefaultValue.ToString())) > 0) FDefaultValues.set_Strings(i, "");
             }
 
             BdeFieldType = BELNOTEC.Data.JaltaRex.DaoUtils.Unit.DaoToBDE(DaoFieldType);
@@ -385,15 +385,15 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             // Required comes from DAO only when the table is writable and FUseDaoProperties is
             // set; read-only tables never mark fields required.
             if (FReadOnly) TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
-            else if (FUseDaoProperties) TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, Convert.ToBoolean((DaoFields[i] as BELNOTEC.Data.Dao360.Field).Required));
+            else if (FUseDaoProperties) TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, DaoFields[i].Required);
             else TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
 
             if (BdeFieldType == TFieldType.ftBlob) FDefaultValues.set_Strings(i, "");
 
             // FDisplayLabels gets exactly one entry per field, a Caption or else the field name.
             // InternalSetDisplayLabels relies on this by index.
-            if (FUseDisplayLabels && PropertyExists((DaoFields[i] as BELNOTEC.Data.Dao360.Field).Properties, "Caption"))
-                FDisplayLabels.Add(((object)(DaoFields[i] as BELNOTEC.Data.Dao360.Field).Properties["Caption"].Value).ToString());
+            if (FUseDisplayLabels && PropertyExists(DaoFields[i].Properties, "Caption"))
+                FDisplayLabels.Add(DaoFields[i].Properties["Caption"].Value.ToString());
             else FDisplayLabels.Add(FieldName);
 
             if (DaoFieldType == (int)FieldTypeEnum.dbGUID) {
@@ -438,7 +438,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             var DataInfo = GetDaoInfo(Buffer);
 
             for (int i = 0; i <= FieldDefs.Count - 1; i++) {
-                (DataInfo.RecordData as TStringList).set_Objects(i, false);
+                DataInfo.RecordData.set_Objects(i, false);
 
                 var F = FindField(FieldDefs.get_Items(i).Name);
                 if (!(F is null)) {
@@ -446,11 +446,11 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     // the object flag marks the value as coming from an expression.
                     if (F.DefaultExpression != "") {
                         FDefaultValues.set_Strings(i, UnquoteString(F.DefaultExpression));
-                        (DataInfo.RecordData as TStringList).set_Objects(i, true);
+                        DataInfo.RecordData.set_Objects(i, true);
                     }
                 }
 
-                (DataInfo.RecordData as TStringList).set_Strings(i, FDefaultValues.get_Strings(i));
+                DataInfo.RecordData.set_Strings(i, FDefaultValues.get_Strings(i));
             }
 
             // A new record has no bookmark, and RecordNo -1 marks it as not yet placed in the
@@ -466,7 +466,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         int i;
 
         for (i = 0; i <= base.CalcFieldsSize - 1; i++) {
-            Marshal.WriteByte(Buffer, FStartCalc + i, Convert.ToByte(0));
+            Marshal.WriteByte(Buffer, FStartCalc + i, 0);
         }
     }
     protected internal override void InternalFirst() {
@@ -618,7 +618,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             DataInfo2.RecordNo = DataInfo.RecordNo;
 
-            (DataInfo2.RecordData as TStringList).Assign(DataInfo.RecordData as TStringList);
+            DataInfo2.RecordData.Assign(DataInfo.RecordData);
 
             SetDaoInfo(ActBuf, DataInfo2);
         }
