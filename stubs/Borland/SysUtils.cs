@@ -45,7 +45,7 @@ namespace Borland.Vcl.SysUtils
     public static class Unit
     {
         /// <summary>Days from 0001-01-01 to 1899-12-30, the day TDateTime counts from.</summary>
-        internal const int DateDelta = 693594;
+        public const int DateDelta = 693594;
         internal const int MSecsPerDay = 86400000;
 
         public static string WideLowerCase(string S) { return (S ?? "").ToLowerInvariant(); }

@@ -229,7 +229,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
 			{
 				// The date part is always this fixed day count, whatever the buffer holds, so that
 				// a time-only value still produces the two-number form.
-				result = SysUtils.Unit.IntToStr(693594) + " " + SysUtils.Unit.IntToStr(DT.Time);
+				result = SysUtils.Unit.IntToStr(SysUtils.Unit.DateDelta) + " " + SysUtils.Unit.IntToStr(DT.Time);
 			}
 			catch (Exception __e)
 			{

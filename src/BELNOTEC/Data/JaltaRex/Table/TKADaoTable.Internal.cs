@@ -89,16 +89,16 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     }
                 } else TmpValue = OleVariantHelper.op_Implicit("");
 
-                // A variant of type 1 (Null) is stored as an empty string. Dates, booleans and
+                // A Null variant is stored as an empty string. Dates, booleans and
                 // array conversion apply only to non-null values.
-                if (Borland.Vcl.Variants.Unit.VarType(OleVariantHelper.op_Implicit(TmpValue)) == 1) TmpValue = OleVariantHelper.op_Implicit("");
+                if (Borland.Vcl.Variants.Unit.VarType(OleVariantHelper.op_Implicit(TmpValue)) == Borland.Vcl.Variants.Unit.varNull) TmpValue = OleVariantHelper.op_Implicit("");
                 else {
                     if (!F.IsBlob() && Borland.Vcl.Variants.Unit.VarIsArray(OleVariantHelper.op_Implicit(TmpValue))) {
                         TmpValue = OleVariantHelper.op_Implicit(BlobToString(F as TBlobField, TmpValue, Borland.Vcl.Variants.Unit.VarArrayHighBound(OleVariantHelper.op_Implicit(TmpValue), 1) - Borland.Vcl.Variants.Unit.VarArrayLowBound(OleVariantHelper.op_Implicit(TmpValue), 1) + 1));
                     }
 
                     if (F.DataType == TFieldType.ftDate || F.DataType == TFieldType.ftTime || F.DataType == TFieldType.ftDateTime) {
-                        TempS = Borland.Vcl.SysUtils.Unit.DateTimeToTimeStamp(VariantHelper.op_Implicit(Borland.Vcl.Variants.Unit.VarAsType(OleVariantHelper.op_Implicit(TmpValue), 7)));
+                        TempS = Borland.Vcl.SysUtils.Unit.DateTimeToTimeStamp(VariantHelper.op_Implicit(Borland.Vcl.Variants.Unit.VarAsType(OleVariantHelper.op_Implicit(TmpValue), Borland.Vcl.Variants.Unit.varDate)));
                         // Date and time values are stored as "<days> <milliseconds>" from the
                         // timestamp, e.g. a date of day 730000 at 12:00 gives "730000 43200000".
                         TmpValue = OleVariantHelper.op_Implicit(Borland.Vcl.SysUtils.Unit.IntToStr(TempS.Date) + " " + Borland.Vcl.SysUtils.Unit.IntToStr(TempS.Time));
@@ -190,7 +190,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     // For table type 8 the first gmNext after InternalFirst (FRecNo -1) reads the
                     // current row without moving. That type also cannot step backwards, so gmPrior
                     // always reports BOF.
-                    if (!(FTableType == 8 && FRecNo == -1)) {
+                    if (!(FTableType == (int)RecordsetTypeEnum.dbOpenForwardOnly && FRecNo == -1)) {
                         if (!FDaoTable.EOF) FDaoTable.MoveNext();
                     }
 
@@ -202,7 +202,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     }
                     break;
                 case TGetMode.gmPrior:
-                    if (FTableType == 8) Result = TGetResult.grBOF;
+                    if (FTableType == (int)RecordsetTypeEnum.dbOpenForwardOnly) Result = TGetResult.grBOF;
                     else {
                         if (!FDaoTable.BOF) FDaoTable.MovePrevious();
                         if (FDaoTable.BOF) Result = TGetResult.grBOF;
@@ -246,7 +246,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
         // Index definitions are read only for a named table of type 1 and when the engine type is
         // not 1. Otherwise the list stays empty.
-        if (FTableName != "" && FTableType == 1 && FDatabase.EngineType != 1) {
+        if (FTableName != "" && FTableType == (int)RecordsetTypeEnum.dbOpenTable && FDatabase.EngineType != 1) {
             BELNOTEC.Data.Dao360.Indexes Indxs = FDatabase.CoreDatabase.TableDefs[FTableName].Indexes;
             try {
                 // A failed Refresh is ignored and the existing index collection is used as is.
@@ -397,8 +397,8 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             else FDisplayLabels.Add(FieldName);
 
             if (DaoFieldType == (int)FieldTypeEnum.dbGUID) {
-                // GUID fields are tagged through Precision with the value 47554944.
-                TempFieldDefs.get_Items(TempFieldDefs.Count - 1).Precision = 47554944;
+                // GUID fields are tagged through Precision with GUIDTag.
+                TempFieldDefs.get_Items(TempFieldDefs.Count - 1).Precision = GUIDTag;
             }
         }
 
@@ -477,7 +477,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         // cursor on BOF, so the next gmNext lands on the first record. Errors from these moves are
         // ignored.
         if (!FDaoTable.BOF || !FDaoTable.EOF)
-            if (FTableType != 8) {
+            if (FTableType != (int)RecordsetTypeEnum.dbOpenForwardOnly) {
                 try {
                     FDaoTable.MoveFirst();
                     FDaoTable.MovePrevious();
@@ -492,7 +492,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             try {
                 // For table type 8 the count is found by stepping forward to EOF, counting each
                 // step. FRecPos is then set back one to the last real record.
-                if (FTableType == 8) {
+                if (FTableType == (int)RecordsetTypeEnum.dbOpenForwardOnly) {
                     if (!FDaoTable.EOF) {
                         while (!FDaoTable.EOF) {
                             FDaoTable.MoveNext();
@@ -516,7 +516,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     // If RecordCount looks wrong, the count is taken again from a snapshot. A
                     // mismatch raises an error only when FWarnOnBadDatabase is set; every other
                     // failure here is swallowed.
-                    if (FTableType == 1)
+                    if (FTableType == (int)RecordsetTypeEnum.dbOpenTable)
                         if (FRecNo > FLastRecord || CurrentRecordNo > FRecNo) {
                             var TempRS = FDaoTable.OpenRecordset(Convert.ToByte(BELNOTEC.Data.Dao360.RecordsetTypeEnum.dbOpenSnapshot), null);
                             TempRS.MoveLast();
@@ -553,7 +553,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     // Repositioning uses the bookmark when one is available. Otherwise it uses a
                     // relative move by the difference in record numbers, or an absolute move from
                     // the first record when filtering can make relative offsets unreliable.
-                    if (FTableType != 8 && State != TDataSetState.dsSetKey) if (FBookmarkable) {
+                    if (FTableType != (int)RecordsetTypeEnum.dbOpenForwardOnly && State != TDataSetState.dsSetKey) if (FBookmarkable) {
                             try {
                                 if (State != TDataSetState.dsEdit && State != TDataSetState.dsInsert) InternalMoveToBookmark(DaoInfo.BookmarkData);
                             } catch (Exception) {

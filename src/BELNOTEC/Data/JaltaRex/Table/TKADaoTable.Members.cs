@@ -389,7 +389,7 @@ namespace BELNOTEC.Data.JaltaRex.Table
                 case TFieldType.ftTime:
                 case TFieldType.ftDateTime:
                     int Space = S.IndexOf(' ');
-                    return new DateTime(1899, 12, 30).AddDays(int.Parse(S.Substring(0, Space)) - 693594).AddMilliseconds(int.Parse(S.Substring(Space + 1)));
+                    return new DateTime(1899, 12, 30).AddDays(int.Parse(S.Substring(0, Space)) - Borland.Vcl.SysUtils.Unit.DateDelta).AddMilliseconds(int.Parse(S.Substring(Space + 1)));
                 case TFieldType.ftBoolean:
                     IntPtr B = Marshal.AllocHGlobal(2);
                     try
