@@ -39,13 +39,9 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                 if ((FRollType == TRollType.rtLeft))
                 {
                     Align = TAlign.alLeft;
-                    
+                    for (int I = 1; (I <= 5); I++)
                     {
-                        int stop__ = 5;
-                        for (int I = 1; (I <= stop__); I++)
-                        {
-                            FBevels[(I - 1)].Align = TAlign.alLeft;
-                        }
+                        FBevels[(I - 1)].Align = TAlign.alLeft;
                     }
                 }
                 else
@@ -53,39 +49,27 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
                     if ((FRollType == TRollType.rtRight))
                     {
                         Align = TAlign.alRight;
-
+                        for (int I = 1; (I <= 5); I++)
                         {
-                            int stop__ = 5;
-                            for (int I = 1; (I <= stop__); I++)
-                            {
-                                FBevels[(I - 1)].Align = TAlign.alRight;
-                            }
+                            FBevels[(I - 1)].Align = TAlign.alRight;
                         }
                     }
                     else
                         if ((FRollType == TRollType.rtTop))
                         {
                             Align = TAlign.alTop;
-
+                            for (int I = 1; (I <= 5); I++)
                             {
-                                int stop__ = 5;
-                                for (int I = 1; (I <= stop__); I++)
-                                {
-                                    FBevels[(I - 1)].Align = TAlign.alTop;
-                                }
+                                FBevels[(I - 1)].Align = TAlign.alTop;
                             }
                         }
                         else
                             if ((FRollType == TRollType.rtBottom))
                             {
                                 Align = TAlign.alBottom;
-
+                                for (int I = 1; (I <= 5); I++)
                                 {
-                                    int stop__ = 5;
-                                    for (int I = 1; (I <= stop__); I++)
-                                    {
-                                        FBevels[(I - 1)].Align = TAlign.alBottom;
-                                    }
+                                    FBevels[(I - 1)].Align = TAlign.alBottom;
                                 }
                             }
                 }
@@ -98,21 +82,14 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
         /// </summary>
         protected internal bool IsMyBevel(TControl Ctrl)
         {
-            bool Result = false;
-            Result = true;
-
+            for (int I = 1; (I <= 5); I++)
             {
-                int stop__ = 5;
-                for (int I = 1; (I <= stop__); I++)
+                if (object.Equals(FBevels[(I - 1)], Ctrl))
                 {
-                    if (object.Equals(FBevels[(I - 1)], Ctrl))
-                    {
-                        return Result;
-                    }
+                    return true;
                 }
             }
-            Result = false;
-            return Result;
+            return false;
         }
 
         /// <summary>
@@ -124,18 +101,14 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
         {
             int I = 0;
             FControls.Clear();
-
+            for (I = 0; (I <= (ControlCount - 1)); I++)
             {
-                int stop__ = (ControlCount - 1);
-                for (I = 0; (I <= stop__); I++)
+                // Controls that are already hidden are not recorded, so expanding will not
+                // make them visible.
+                if ((get_Controls(I).Visible && (!IsMyBevel(get_Controls(I)))))
                 {
-                    // Controls that are already hidden are not recorded, so expanding will not
-                    // make them visible.
-                    if ((get_Controls(I).Visible && (!IsMyBevel(get_Controls(I)))))
-                    {
-                        FControls.Add(get_Controls(I));
-                        get_Controls(I).Visible = false;
-                    }
+                    FControls.Add(get_Controls(I));
+                    get_Controls(I).Visible = false;
                 }
             }
         }
@@ -147,13 +120,9 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
         protected internal void ShowAll()
         {
             int I = 0;
-
+            for (I = 0; (I <= (FControls.Count - 1)); I++)
             {
-                int stop__ = (FControls.Count - 1);
-                for (I = 0; (I <= stop__); I++)
-                {
-                    (FControls[I] as TControl).Visible = true;
-                }
+                (FControls[I] as TControl).Visible = true;
             }
         }
 
@@ -167,15 +136,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             // If the owner is not a form, nothing moves.
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left - (FExpandedWidth - FShrinkedWidth));
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left - (FExpandedWidth - FShrinkedWidth));
                     }
                 }
             }
@@ -189,15 +154,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left + (FExpandedWidth - FShrinkedWidth));
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left + (FExpandedWidth - FShrinkedWidth));
                     }
                 }
             }
@@ -212,15 +173,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top - (FExpandedWidth - FShrinkedWidth));
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top - (FExpandedWidth - FShrinkedWidth));
                     }
                 }
             }
@@ -234,15 +191,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top + (FExpandedWidth - FShrinkedWidth));
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top + (FExpandedWidth - FShrinkedWidth));
                     }
                 }
             }
@@ -257,15 +210,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left - Step_);
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left - Step_);
                     }
                 }
             }
@@ -276,15 +225,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left + Step_);
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Left + Step_);
                     }
                 }
             }
@@ -295,15 +240,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top - Step_);
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top - Step_);
                     }
                 }
             }
@@ -314,15 +255,11 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             int I;
             if (((TComponentHelper.get_Owner(this) as TForm) != null))
             {
-
+                for (I = 0; (I <= ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1)); I++)
                 {
-                    int stop__ = ((TComponentHelper.get_Owner(this) as TForm).ControlCount - 1);
-                    for (I = 0; (I <= stop__); I++)
+                    if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
                     {
-                        if ((!(object.Equals((TComponentHelper.get_Owner(this) as TForm).get_Controls(I), this))))
-                        {
-                            (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top + Step_);
-                        }
+                        (TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top = ((TComponentHelper.get_Owner(this) as TForm).get_Controls(I).Top + Step_);
                     }
                 }
             }
@@ -713,19 +650,15 @@ namespace BELNOTEC.Data.JaltaRex.HRollForm
             // fifth of it, e.g. 18 gives five bevels of 3 pixels; any remainder is left uncovered.
             FShrinkedWidth = Borland.Vcl.Windows.Unit.GetSystemMetrics(Borland.Vcl.Windows.Unit.SM_CXSIZE);
             FBevelWidth = (FShrinkedWidth / 5);
-
+            for (int I = 1; (I <= 5); I++)
             {
-                int stop__ = 5;
-                for (int I = 1; (I <= stop__); I++)
-                {
-                    // The bevels are children of the panel, so they are shown when it is collapsed
-                    // and are kept out of HideAll by IsMyBevel.
-                    FBevels[(I - 1)] = new TKABevel(this);
-                    FBevels[(I - 1)].Style = TBevelStyle.bsRaised;
-                    FBevels[(I - 1)].Align = TAlign.alRight;
-                    FBevels[(I - 1)].Width = FBevelWidth;
-                    FBevels[(I - 1)].Parent = this;
-                }
+                // The bevels are children of the panel, so they are shown when it is collapsed
+                // and are kept out of HideAll by IsMyBevel.
+                FBevels[(I - 1)] = new TKABevel(this);
+                FBevels[(I - 1)].Style = TBevelStyle.bsRaised;
+                FBevels[(I - 1)].Align = TAlign.alRight;
+                FBevels[(I - 1)].Width = FBevelWidth;
+                FBevels[(I - 1)].Parent = this;
             }
             // The panel's own bevels are turned off so that only the five raised strip bevels are
             // drawn.

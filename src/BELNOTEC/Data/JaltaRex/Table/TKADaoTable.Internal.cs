@@ -329,10 +329,6 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         // this call opened it.
         if (!InInternalOpen && !FActive) OpenDaoRecordset();
 
-        TFieldDefs TempFieldDefs;
-
-        TempFieldDefs = FieldDefs;
-
         for (i = 0; i <= FDaoTable.Fields.Count - 1; i++) {
             FieldName = DaoFields[i].Name;
 
@@ -384,9 +380,9 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             // Required comes from DAO only when the table is writable and FUseDaoProperties is
             // set; read-only tables never mark fields required.
-            if (FReadOnly) TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
-            else if (FUseDaoProperties) TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, DaoFields[i].Required);
-            else TempFieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
+            if (FReadOnly) FieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
+            else if (FUseDaoProperties) FieldDefs.Add(FieldName, BdeFieldType, Calculated, DaoFields[i].Required);
+            else FieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
 
             if (BdeFieldType == TFieldType.ftBlob) FDefaultValues.set_Strings(i, "");
 
@@ -398,7 +394,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             if (DaoFieldType == (int)FieldTypeEnum.dbGUID) {
                 // GUID fields are tagged through Precision with GUIDTag.
-                TempFieldDefs.get_Items(TempFieldDefs.Count - 1).Precision = GUIDTag;
+                FieldDefs.get_Items(FieldDefs.Count - 1).Precision = GUIDTag;
             }
         }
 
@@ -424,15 +420,11 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             if (FOldValue != IntPtr.Zero) FreeRecordBuffer(ref FOldValue);
             FOldValue = AllocRecordBuffer();
 
-            IntPtr TmpBuffer;
-
-            TmpBuffer = FOldValue;
-
             IntPtr ttPtr = GetActiveRecordBuffer();
 
             if (ttPtr != IntPtr.Zero) {
                 var ttInfo = GetDaoInfo(ttPtr);
-                SetDaoInfo(TmpBuffer, ttInfo);
+                SetDaoInfo(FOldValue, ttInfo);
             }
 
             var DataInfo = GetDaoInfo(Buffer);
@@ -597,21 +589,19 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
         bool Finished;
         Exception DBError;
-        IntPtr ActBuf;
 
         // A copy of the active record is kept in FOldValue so that the values from before the edit
         // stay available.
         if (FOldValue != IntPtr.Zero) FreeRecordBuffer(ref FOldValue);
         FOldValue = AllocRecordBuffer();
 
-        ActBuf = FOldValue;
         var tmpBuf = GetActiveRecordBuffer();
         if (tmpBuf != IntPtr.Zero) {
             TDaoInfo DataInfo;
             TDaoInfo DataInfo2;
 
             DataInfo = GetDaoInfo(tmpBuf);
-            DataInfo2 = GetDaoInfo(ActBuf);
+            DataInfo2 = GetDaoInfo(FOldValue);
 
             DataInfo2.BookmarkData = DataInfo.BookmarkData;
             DataInfo2.BookmarkFlag = DataInfo.BookmarkFlag;
@@ -620,7 +610,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             DataInfo2.RecordData.Assign(DataInfo.RecordData);
 
-            SetDaoInfo(ActBuf, DataInfo2);
+            SetDaoInfo(FOldValue, DataInfo2);
         }
 
         do {
