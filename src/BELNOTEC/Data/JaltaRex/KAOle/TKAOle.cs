@@ -241,11 +241,11 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		public object GetProp(object ComObject, string ComPropertyName)
 		{
 			// var
-			object P2 = null;
+			object NoArguments = null;
 
 			// A single null is passed so that GetObject receives a one-element params array. That
 			// overload walks the path without caching and never uses Parameters.
-			return this.GetObject(ComObject, ComPropertyName, P2);
+			return this.GetObject(ComObject, ComPropertyName, NoArguments);
 		}
 
 		/*! @param   ComPropertyName : System.String
@@ -275,12 +275,12 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			object Result;
 			// A single null selects the no-argument branch in AddToObjects, so each intermediate
 			// COM object along the path can be cached.
-			object P2 = null;
+			object NoArguments = null;
 
 			Result = this.GetObject(ComPropertyName);
 
 			if (Result == null)
-				Result = AddToObjects(this.FTypeCom, ComPropertyName, P2);
+				Result = AddToObjects(this.FTypeCom, ComPropertyName, NoArguments);
 
 			return Result;
 		}
@@ -478,9 +478,9 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		{
 			// Passing one null makes the call go through the no-argument branch of the params
 			// overload.
-			object P2 = null;
+			object NoArguments = null;
 
-			return Call(ComObject, ComObjectMethodName, P2);
+			return Call(ComObject, ComObjectMethodName, NoArguments);
 		}
 
 		/*! @param   ComObjectMethodName : System.String
@@ -498,9 +498,9 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@return  System.Object */
 		public object Call(string ComObjectMethodName)
 		{
-			object P2 = null;
+			object NoArguments = null;
 
-			return Call(this.FTypeCom, ComObjectMethodName, P2);
+			return Call(this.FTypeCom, ComObjectMethodName, NoArguments);
 		}
 
 		public void ClearCache()

@@ -33,7 +33,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         Borland.Vcl.Db.TField? F;
         int i;
         object? TmpValue;
-        bool x;
+        bool ReadValue;
         int PosSize;
         Borland.Vcl.SysUtils.TTimeStamp TempS;
 
@@ -55,18 +55,18 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             F = FindField(FieldDefs.get_Items(i).Name);
 
             if (!(F is null)) {
-                x = true;
+                ReadValue = true;
 
-                // Blob data is read only when the matching cache option is set; otherwise x stays
-                // false and just the size is recorded.
+                // Blob data is read only when the matching cache option is set; otherwise ReadValue
+                // stays false and just the size is recorded.
                 if (F.IsBlob()) {
-                    x = false;
+                    ReadValue = false;
 
-                    if (F.DataType == TFieldType.ftMemo && FCacheMemos) x = true;
-                    if (F.DataType == TFieldType.ftBlob && FCacheBlobs) x = true;
+                    if (F.DataType == TFieldType.ftMemo && FCacheMemos) ReadValue = true;
+                    if (F.DataType == TFieldType.ftBlob && FCacheBlobs) ReadValue = true;
                 }
 
-                if (x) {
+                if (ReadValue) {
                     try {
                         if (MainTable) {
                             TmpValue = DaoFields[i].Value;
@@ -114,7 +114,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     }
                 }
 
-                if (x) {
+                if (ReadValue) {
                     if (F.DataType == TFieldType.ftBlob) {
                         if (MainTable)
                             PosSize = DaoFields[i].FieldSize;
@@ -139,9 +139,9 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     else DataInfo.RecordData.set_Strings(i, Borland.Vcl.SysUtils.Unit.IntToStr(PosSize));
                 }
 
-                // Decoding runs only on values actually read (x true). An uncached blob's size
-                // string is never passed through the encrypter.
-                if (FHasEncoder && x) {
+                // Decoding runs only on values actually read (ReadValue true). An uncached blob's
+                // size string is never passed through the encrypter.
+                if (FHasEncoder && ReadValue) {
                     if (F.DataType == TFieldType.ftString || F.IsBlob()) {
                         Borland.Vcl.TypInfo.Unit.SetStrProp(FEncrypter, FEncodedString, DataInfo.RecordData.get_Strings(i));
                         DataInfo.RecordData.set_Strings(i, Borland.Vcl.TypInfo.Unit.GetStrProp(FEncrypter, FDecodedString));
@@ -240,7 +240,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         return Result;
     }
     protected internal void InternalInitIndexDefs() {
-        bool FSecu;
+        bool FDescending;
 
         FIndexDefs.Clear();
 
@@ -273,7 +273,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                 } catch (Exception) {
                 }
 
-                FSecu = true;
+                FDescending = true;
 
                 string FieldNames;
                 string DescFieldsNames;
@@ -293,15 +293,15 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
                     else FieldNames += IndxField.Name;
 
                     // The index is marked descending only if every field in it is descending. An
-                    // index with no fields keeps FSecu true.
-                    if ((IndxField.Attributes & (int)FieldAttributeEnum.dbDescending) == 0) FSecu = false;
+                    // index with no fields keeps FDescending true.
+                    if ((IndxField.Attributes & (int)FieldAttributeEnum.dbDescending) == 0) FDescending = false;
                     else DescFieldsNames += IndxField.Name + ";";
                 }
 
                 TIndexOptions FIndxOptions = 0;
                 if (FPrim) FIndxOptions |= TIndexOptions.ixPrimary;
                 if (FUnique) FIndxOptions |= TIndexOptions.ixUnique;
-                if (FSecu) FIndxOptions |= TIndexOptions.ixDescending;
+                if (FDescending) FIndxOptions |= TIndexOptions.ixDescending;
 
                 FIndexDefs.Add(FIndxName, FieldNames, FIndxOptions);
 
@@ -316,11 +316,11 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
     }
     protected internal override void InternalInitFieldDefs() {
         int i;
-        int Calculated;
+        int BdeFieldSize;
         int DaoFieldType;
         TFieldType BdeFieldType;
         string FieldName;
-        string FieldLabel;
+        string FieldFormat;
 
         FieldDefs.Clear();
         FDisplayLabels.Clear();
@@ -333,23 +333,23 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             FieldName = DaoFields[i].Name;
 
             DaoFieldType = DaoFields[i].Type;
-            Calculated = BELNOTEC.Data.JaltaRex.DaoUtils.Unit.DaoSizeToBDESize(DaoFieldType, DaoFields[i].Size);
+            BdeFieldSize = BELNOTEC.Data.JaltaRex.DaoUtils.Unit.DaoSizeToBDESize(DaoFieldType, DaoFields[i].Size);
 
             // A date field's Format property picks the field type: the three time formats give a
             // time field, "General Date" gives a timestamp, and other formats leave it as a date.
             // A date field with no Format becomes a timestamp.
             if (DaoFieldType == (int)FieldTypeEnum.dbDate && PropertyExists(DaoFields[i].Properties, "Format")) {
-                FieldLabel = DaoFields[i].Properties["Format"].Value.ToString();
+                FieldFormat = DaoFields[i].Properties["Format"].Value.ToString();
 
-                if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "Long Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
-                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "Medium Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
-                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "Short Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
-                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldLabel, "General Date") == 0) DaoFieldType = (int)FieldTypeEnum.dbTimeStamp;
+                if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldFormat, "Long Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
+                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldFormat, "Medium Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
+                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldFormat, "Short Time") == 0) DaoFieldType = (int)FieldTypeEnum.dbTime;
+                else if (Borland.Vcl.SysUtils.Unit.WideCompareText(FieldFormat, "General Date") == 0) DaoFieldType = (int)FieldTypeEnum.dbTimeStamp;
             }
             else if (DaoFieldType == (int)FieldTypeEnum.dbDate) DaoFieldType = (int)FieldTypeEnum.dbTimeStamp;
 
             // A text field that reports size 0 is given 255.
-            if (DaoFieldType == (int)FieldTypeEnum.dbText && Calculated == 0) Calculated = 255;
+            if (DaoFieldType == (int)FieldTypeEnum.dbText && BdeFieldSize == 0) BdeFieldSize = 255;
 
             // An auto-increment long field is tagged with the internal type 40000 before it is
             // mapped through DaoToBDE.
@@ -380,9 +380,9 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
             // Required comes from DAO only when the table is writable and FUseDaoProperties is
             // set; read-only tables never mark fields required.
-            if (FReadOnly) FieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
-            else if (FUseDaoProperties) FieldDefs.Add(FieldName, BdeFieldType, Calculated, DaoFields[i].Required);
-            else FieldDefs.Add(FieldName, BdeFieldType, Calculated, false);
+            if (FReadOnly) FieldDefs.Add(FieldName, BdeFieldType, BdeFieldSize, false);
+            else if (FUseDaoProperties) FieldDefs.Add(FieldName, BdeFieldType, BdeFieldSize, DaoFields[i].Required);
+            else FieldDefs.Add(FieldName, BdeFieldType, BdeFieldSize, false);
 
             if (BdeFieldType == TFieldType.ftBlob) FDefaultValues.set_Strings(i, "");
 
@@ -420,11 +420,11 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
             if (FOldValue != IntPtr.Zero) FreeRecordBuffer(ref FOldValue);
             FOldValue = AllocRecordBuffer();
 
-            IntPtr ttPtr = GetActiveRecordBuffer();
+            IntPtr ActBuf = GetActiveRecordBuffer();
 
-            if (ttPtr != IntPtr.Zero) {
-                var ttInfo = GetDaoInfo(ttPtr);
-                SetDaoInfo(FOldValue, ttInfo);
+            if (ActBuf != IntPtr.Zero) {
+                var ActInfo = GetDaoInfo(ActBuf);
+                SetDaoInfo(FOldValue, ActInfo);
             }
 
             var DataInfo = GetDaoInfo(Buffer);
@@ -595,12 +595,12 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
         if (FOldValue != IntPtr.Zero) FreeRecordBuffer(ref FOldValue);
         FOldValue = AllocRecordBuffer();
 
-        var tmpBuf = GetActiveRecordBuffer();
-        if (tmpBuf != IntPtr.Zero) {
+        var ActBuf = GetActiveRecordBuffer();
+        if (ActBuf != IntPtr.Zero) {
             TDaoInfo DataInfo;
             TDaoInfo DataInfo2;
 
-            DataInfo = GetDaoInfo(tmpBuf);
+            DataInfo = GetDaoInfo(ActBuf);
             DataInfo2 = GetDaoInfo(FOldValue);
 
             DataInfo2.BookmarkData = DataInfo.BookmarkData;
@@ -650,7 +650,7 @@ public partial class TKADaoTable : Borland.Vcl.Db.TDataSet {
 
         // The record is read again after Edit starts, so the buffer shows the row as DAO now holds
         // it.
-        if (tmpBuf != IntPtr.Zero) InternalFillRecordData(FDaoTable, true, tmpBuf);
+        if (ActBuf != IntPtr.Zero) InternalFillRecordData(FDaoTable, true, ActBuf);
     }
     protected internal override void InternalInsert() {
         base.InternalInsert();
