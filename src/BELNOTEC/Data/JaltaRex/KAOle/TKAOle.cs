@@ -53,7 +53,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		/*! @param   ComPropertyName : System.String */
 		internal object GetObject(string ComPropertyName)
 		{
-			// var
 			int I;
 			object Result = null;
 
@@ -72,12 +71,10 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@param   Parameters : System.Object[] */
 		internal object GetObject(object ComObject, string ComPropertyName, params object[] Parameters)
 		{
-			// var
 			object Result;
 			int I;
 			TStringList L = new TStringList();
 
-			// try
 			try {
 				// Turning each dot into a line break lets TStringList.Text split the path into one
 				// segment per line. For "A.B.C" that gives three entries.
@@ -97,7 +94,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 				return Result;
 			}
-			// finally
 			finally {
 				L.Free();
 			}
@@ -108,13 +104,11 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@param   Parameters : System.Object[] */
 		internal object AddToObjects(object ComObject, string ComPropertyName, params object[] Parameters)
 		{
-			// var
 			object Result;
 			TStringList L = new TStringList();
 			int I;
 			string FullName = "";
 
-			// try
 			try {
 				L.Text = Borland.Vcl.SysUtils.Unit.StringReplace(ComPropertyName, ".", "\r\n", TReplaceFlags.@rfReplaceAll);
 
@@ -210,7 +204,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 				return Result;
 			}
-			// finally
 			finally {
 				L.Free();
 			}
@@ -240,7 +233,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@return  System.Object */
 		public object GetProp(object ComObject, string ComPropertyName)
 		{
-			// var
 			object NoArguments = null;
 
 			// A single null is passed so that GetObject receives a one-element params array. That
@@ -253,7 +245,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@return  System.Object */
 		public object GetProp(string ComPropertyName, params object[] Parameters)
 		{
-			// var
 			object Result;
 
 			// Cache lookups apply only to paths rooted at FTypeCom, since the key holds no
@@ -271,7 +262,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@return  System.Object */
 		public object GetProp(string ComPropertyName)
 		{
-			// var
 			object Result;
 			// A single null selects the no-argument branch in AddToObjects, so each intermediate
 			// COM object along the path can be cached.
@@ -292,7 +282,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		public object SetProp(object ComObject, string ComPropertyName,
 				params object[] Value)
 		{
-			// var
 			object Result = null;
 
 			object Prop = null;
@@ -313,7 +302,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			else {
 				L = new TStringList();
 
-				// try
 				try {
 					L.Text = Borland.Vcl.SysUtils.Unit.StringReplace(ComPropertyName, ".", "\r\n", TReplaceFlags.@rfReplaceAll);
 
@@ -335,7 +323,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 					Result = Prop.GetType().InvokeMember(ComPropertyName, BindingFlags.@SetProperty, null, Prop, Value);
 				}
-				// finally
 				finally {
 					L.Free();
 				}
@@ -349,7 +336,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			@return  System.Object */
 		public object SetProp(string ComPropertyName, params object[] Value)
 		{
-			// var
 			object Result = null;
 
 			object Prop = null;
@@ -368,7 +354,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			else {
 				L = new TStringList();
 
-				// try
 				try {
 					L.Text = Borland.Vcl.SysUtils.Unit.StringReplace(ComPropertyName, ".", "\r\n", TReplaceFlags.@rfReplaceAll);
 
@@ -387,7 +372,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 					Result = Prop.GetType().InvokeMember(ComPropertyName, BindingFlags.@SetProperty, null, Prop, Value);
 				}
-				// finally
 				finally {
 					L.Free();
 				}
@@ -403,7 +387,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 		public object Call(object ComObject, string ComObjectMethodName,
 				params object[] Parameters)
 		{
-			// var
 			object Result = null;
 
 			object Prop = null;
@@ -421,7 +404,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 			if (CharPos > 0) {
 					L = new TStringList();
 
-					// try
 					try {
 						L.Text = Borland.Vcl.SysUtils.Unit.StringReplace(ComObjectMethodName, ".", "\r\n", TReplaceFlags.@rfReplaceAll);
 
@@ -445,7 +427,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 								return null;
 						}
 					}
-					// finally
 					finally {
 						L.Free();
 					}
@@ -505,7 +486,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 		public void ClearCache()
 		{
-			// var
 			int I;
 
 			// Object references are cleared before Clear so the list holds no COM objects once it
@@ -546,7 +526,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 		public virtual void Assign(System.MarshalByRefObject Source)
 		{
-			// var
 			int I;
 
 			if (Source is TKAOle) {
@@ -584,7 +563,6 @@ namespace BELNOTEC.Data.JaltaRex.KAOle
 
 		public virtual void Dispose()
 		{
-			// var
 			int I;
 
 			// The Disposed_ flag makes repeated Dispose calls do nothing after the first.
